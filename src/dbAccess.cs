@@ -103,8 +103,8 @@ public static class dbAccess
 		while (reader.Read())
 			answer.Push(reader[0]);
 		CloseDB();
-		// No rows does not give back an empty array. The returned value differs between overloads,
-		// so callers must check the one matching the overload they used.
+		// No rows give back the one-item array 0 here and -1 in the next overload, not an empty
+		// array.
 		if (answer.length == 0)
 		{
 			return new UnityScript.Lang.Array(0);
@@ -147,10 +147,7 @@ public static class dbAccess
 			answer.Push(row);
 		}
 		CloseDB();
-		if (answer.length == 0)
-		{
-			return new UnityScript.Lang.Array(-1);
-		}
+		// No rows give back an empty array, so a list of rows shows nothing.
 		return answer;
 	}
 
@@ -170,10 +167,6 @@ public static class dbAccess
 			answer.Push(row);
 		}
 		CloseDB();
-		if (answer.length == 0)
-		{
-			return new UnityScript.Lang.Array(0);
-		}
 		return answer;
 	}
 
