@@ -180,11 +180,6 @@ namespace UnityEngine
 		{
 			return (Component)MemberwiseClone();
 		}
-
-		internal override void Remove()
-		{
-			gameObject.components.Remove(this);
-		}
 	}
 
 	public class MonoBehaviour : Component
