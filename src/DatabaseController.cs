@@ -1,3 +1,4 @@
+using System.Globalization;
 using Mono.Data.Sqlite;
 using UnityEngine;
 using UnityScript.Lang;
@@ -138,7 +139,7 @@ public static class DatabaseController
 	// Save a game to the database.
 	public static void SaveGame()
 	{
-		dbAccess.InsertInto("games", "playerId,level,time,posX,posZ", Game.Player.ID + "," + Game.Properties.Level + "," + Game.Properties.TimeElapsed + "," + Game.Player.Position.X + "," + Game.Player.Position.Z);
+		dbAccess.InsertInto("games", "playerId,level,time,posX,posZ", Game.Player.ID + "," + Game.Properties.Level + "," + Game.Properties.TimeElapsed.ToString(CultureInfo.InvariantCulture) + "," + Game.Player.Position.X + "," + Game.Player.Position.Z);
 		
 		// Set game ID to ID from db
 		Game.Properties.ID = UnityBuiltins.parseInt(dbAccess.Select("games", "MAX(gameId)")[0].ToString());
@@ -147,7 +148,7 @@ public static class DatabaseController
 	// Update a game in the database.
 	public static void UpdateGame()
 	{
-		dbAccess.ExecuteQuery("UPDATE games SET time = " + Game.Properties.TimeElapsed + ", posX = " + Game.Player.Position.X + ", posZ = " + Game.Player.Position.Z + " WHERE gameId = " + Game.Properties.ID, false);
+		dbAccess.ExecuteQuery("UPDATE games SET time = " + Game.Properties.TimeElapsed.ToString(CultureInfo.InvariantCulture) + ", posX = " + Game.Player.Position.X + ", posZ = " + Game.Player.Position.Z + " WHERE gameId = " + Game.Properties.ID, false);
 		// The old towers are removed so that the caller can save the current set again with
 		// SaveTower without duplicating rows.
 		dbAccess.Delete("gamesTowers", "gameId = " + Game.Properties.ID);

@@ -232,7 +232,7 @@ public class LevelGenerator:MonoBehaviour{
 				}
 			
 		    }else if(r == 1){
-		    	if(x+1 < level && colours[x+1, z].Equals(new Color(0,0,0,0))){
+		    	if(x+1 < maxX && colours[x+1, z].Equals(new Color(0,0,0,0))){
 					return new int[]{x+1,z};
 				}
 		    }else if(r == 2){

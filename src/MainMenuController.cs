@@ -184,7 +184,7 @@ public class MainMenuController : MonoBehaviour
 				// Properties.ID has to be set before GetTowers, which filters on it.
 				Game.Properties.ID = UnityBuiltins.parseInt(game[0].ToString());
 				// Columns 3 to 5 of a games row are time, posX and posZ.
-				Game.Properties.TimeElapsed = UnityBuiltins.parseFloat(game[3].ToString());
+				Game.Properties.TimeElapsed = UnityBuiltins.parseFloat(System.Convert.ToString(game[3], System.Globalization.CultureInfo.InvariantCulture));
 				Game.Player.Position.X = UnityBuiltins.parseInt(game[4].ToString());
 				Game.Player.Position.Z = UnityBuiltins.parseInt(game[5].ToString());
 				Game.Properties.Towers = DatabaseController.GetTowers();

@@ -1,10 +1,12 @@
 using System;
+using System.Data;
 using Boo.Lang.Runtime;
 using Mono.Data.Sqlite;
 
 /// <summary>
-/// Each call opens its own connection and closes it before returning. Connection, command and
-/// reader sit in shared static fields, so calls must not overlap.
+/// Each call opens its own connection and closes it before returning, except a query that hands
+/// back its reader. Connection, command and reader sit in shared static fields, so calls must not
+/// overlap.
 /// </summary>
 public static class dbAccess
 {
@@ -36,9 +38,14 @@ public static class dbAccess
 		OpenDB();
 		dbcmd = dbcon.CreateCommand();
 		dbcmd.CommandText = query;
-		reader = dbcmd.ExecuteReader();
+		// With r the reader is handed back still open, and closing it closes the connection.
+		reader = dbcmd.ExecuteReader(r ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+		if (r)
+		{
+			return reader;
+		}
 		CloseDB();
-		return r ? reader : null;
+		return null;
 	}
 
 	public static void Delete(string tableName)

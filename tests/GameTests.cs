@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -17,6 +18,7 @@ public class GameTests
 		Game.Player.ID = 0;
 		Game.Player.Name = string.Empty;
 		Game.Player.Level = 0;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Host.Open(Scenes.Build);
 	}
 
@@ -207,12 +209,15 @@ public class GameTests
 	{
 		NewProfile();
 		Assert.EndsWith("Please select a game\n[Back]\n--\n", Do("click Load Game", ""));
-		Do("click Back", "click Play New Game", "click Play 3x4", "enter MainTeleport", "wait 42", "key Q");
+		// A decimal comma must not reach the stored time or colours.
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Do("click Back", "click Play New Game", "click Play 3x4", "enter MainTeleport", "wait 42.5", "key Q");
 		Dictionary<string, Color> colours = Colours();
 		string position = Position();
 		Do("key Escape", "click Main Menu", "click Back", "click Load Game");
 		string hud = Do("click 3x4", "");
 		Assert.Contains("TIME: 00:42", hud);
+		Assert.Equal(42.5f, Game.Properties.TimeElapsed);
 		Assert.Equal(colours, Colours());
 		Assert.Equal(position, Position());
 		Assert.False(Tower(0, 0).activePlane);
@@ -322,6 +327,11 @@ public class GameTests
 		DatabaseController.SetPlayerLevel(2);
 		Assert.Equal(3, Game.Player.Level);
 		Assert.Equal(3L, ((Array)Rows("players")[0])[2]);
+		using (System.Data.IDataReader reader = dbAccess.ExecuteQuery("SELECT level FROM players", true))
+		{
+			Assert.True(reader.Read());
+			Assert.Equal(3L, reader[0]);
+		}
 	}
 
 	[Fact]
