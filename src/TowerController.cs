@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class TowerController : MonoBehaviour
@@ -40,19 +38,13 @@ public class TowerController : MonoBehaviour
 			GetComponent<Rigidbody>().useGravity = true;
 			((MeshCollider)transform.GetComponent(typeof(MeshCollider))).convex = true;
 			gameObject.layer = 8;
-			Transform child_;
-			IEnumerator children = UnityRuntimeServices.GetEnumerator(transform);
-
-			while (children.MoveNext())
+			foreach (Transform child in transform)
 			{
-				object coercedTmp = RuntimeServices.Coerce(children.Current, typeof(Transform));
-				child_ = (Transform)coercedTmp;
-				if (child_.tag == "Bounds")
+				if (child.tag == "Bounds")
 				{
 					// Destroy takes effect at the end of the frame, so the child list does not
 					// shrink while it is being walked.
-					UnityEngine.Object.Destroy(child_.gameObject);
-					UnityRuntimeServices.Update(children, child_);
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 		}
@@ -111,21 +103,13 @@ public class TowerController : MonoBehaviour
 
 	public virtual void SetMainTeleport(GameObject g)
 	{
-		Transform child_;
-		IEnumerator children = UnityRuntimeServices.GetEnumerator(transform);
-
-		while (children.MoveNext())
+		foreach (Transform child in transform)
 		{
-			object coercedTmp = RuntimeServices.Coerce(children.Current, typeof(Transform));
-			child_ = (Transform)coercedTmp;
 			// Every child tagged MainTeleport gets the same target. A tagged child without a
 			// TeleportController throws at the call below.
-			if (child_.tag == "MainTeleport")
+			if (child.tag == "MainTeleport")
 			{
-				TeleportController tele;
-				tele = null;
-				tele = (TeleportController)child_.GetComponent(typeof(TeleportController));
-				UnityRuntimeServices.Update(children, child_);
+				TeleportController tele = (TeleportController)child.GetComponent(typeof(TeleportController));
 				tele.SetTeleportTo(g);
 			}
 		}
@@ -134,29 +118,18 @@ public class TowerController : MonoBehaviour
 	public virtual void ActivateTeleport(string type)
 	{
 		this.type = type;
-		Transform child_;
-		IEnumerator children = UnityRuntimeServices.GetEnumerator(transform);
-
-		while (children.MoveNext())
+		foreach (Transform child in transform)
 		{
-			object coercedTmp = RuntimeServices.Coerce(children.Current, typeof(Transform));
-			child_ = (Transform)coercedTmp;
 			// "Main" shows MainTeleport and hides SideTeleport. Any other type hides MainTeleport,
 			// and children with other tags are left as they are.
-			if (child_.tag == RuntimeServices.op_Addition(type, "Teleport"))
+			if (child.tag == type + "Teleport")
 			{
-				child_.gameObject.SetActive(true);
-				UnityRuntimeServices.Update(children, child_);
+				child.gameObject.SetActive(true);
 			}
-			else if (child_.tag == ((type == "Main" ? "Side" : "Main")) + "Teleport")
+			else if (child.tag == (type == "Main" ? "Side" : "Main") + "Teleport")
 			{
-				child_.gameObject.SetActive(false);
-				UnityRuntimeServices.Update(children, child_);
+				child.gameObject.SetActive(false);
 			}
 		}
-	}
-
-	public virtual void Main()
-	{
 	}
 }

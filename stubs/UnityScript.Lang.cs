@@ -55,18 +55,4 @@ namespace UnityScript.Lang
 			return float.Parse(value, CultureInfo.InvariantCulture);
 		}
 	}
-
-	public static class UnityRuntimeServices
-	{
-		public static IEnumerator GetEnumerator(object collection)
-		{
-			return ((IEnumerable)collection).GetEnumerator();
-		}
-
-		// Writes a changed item back into the collection being walked; the scripts walk
-		// Transforms, which are references, so there is nothing to write back.
-		public static void Update(IEnumerator enumerator, object newValue)
-		{
-		}
-	}
 }
