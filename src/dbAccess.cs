@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Boo.Lang.Runtime;
 using Mono.Data.Sqlite;
 
 /// <summary>
@@ -33,14 +32,15 @@ public static class dbAccess
 		dbcon.Open();
 	}
 
-	public static SqliteDataReader ExecuteQuery(string query, bool r)
+	public static SqliteDataReader ExecuteQuery(string query, bool returnReader)
 	{
 		OpenDB();
 		dbcmd = dbcon.CreateCommand();
 		dbcmd.CommandText = query;
-		// With r the reader is handed back still open, and closing it closes the connection.
-		reader = dbcmd.ExecuteReader(r ? CommandBehavior.CloseConnection : CommandBehavior.Default);
-		if (r)
+		// With returnReader the reader is handed back still open, and closing it closes the
+		// connection.
+		reader = dbcmd.ExecuteReader(returnReader ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+		if (returnReader)
 		{
 			return reader;
 		}
@@ -180,7 +180,7 @@ public static class dbAccess
 	private static void CloseDB()
 	{
 		// The reader is null after calls that only ran ExecuteNonQuery.
-		if (!RuntimeServices.EqualityOperator(reader, null))
+		if (reader != null)
 		{
 			if (!reader.IsClosed)
 			{

@@ -1,22 +1,11 @@
 // Stand-in for Boo's runtime (Boo.Lang.Runtime.RuntimeServices): only the members that the
 // converted scripts call, written from those callers.
-using System;
 using System.Globalization;
 
 namespace Boo.Lang.Runtime
 {
 	public static class RuntimeServices
 	{
-		public static bool EqualityOperator(object lhs, object rhs)
-		{
-			return Equals(lhs, rhs);
-		}
-
-		public static object Coerce(object value, Type toType)
-		{
-			return value == null || toType.IsInstanceOfType(value) ? value : Convert.ChangeType(value, toType);
-		}
-
 		public static string op_Addition(string lhs, string rhs)
 		{
 			return lhs + rhs;
