@@ -52,7 +52,6 @@ public static class Game
 	{
 		// If no tower matches, this default of all components 0 is returned.
 		Color colour = new Color();
-		string tower;
 		
 		// Loop over Towers
 		foreach (Array tow in Game.Properties.Towers)
@@ -61,10 +60,9 @@ public static class Game
 			if (x == UnityBuiltins.parseInt(tow[0].ToString()) && z == UnityBuiltins.parseInt(tow[1].ToString()))
 			{
 				// Get colour
-				tower = tow[2].ToString();
 				// The colour text is expected to be "r,g,b,a" as four floats, for example
 				// "1,0,0,1".
-				string[] array = tower.Split(","[0]);
+				string[] array = tow[2].ToString().Split(',');
 				
 				// Convert colour to right format
 				colour = new Color(UnityBuiltins.parseFloat(array[0]), UnityBuiltins.parseFloat(array[1]), UnityBuiltins.parseFloat(array[2]), UnityBuiltins.parseFloat(array[3]));
@@ -87,7 +85,7 @@ public static class Game
 			{
 				// Index 3 is active in the column order of GetTowers (posX, posZ, colour, active,
 				// type). Only the exact text "1" counts as true.
-				return ((tow[3].ToString() == "1") ? true : false);
+				return tow[3].ToString() == "1";
 			}
 		}
 		// Return true if no tile with x and z present
