@@ -87,12 +87,10 @@ public class LevelGenerator:MonoBehaviour{
 		
 			foreach(Transform t in ua.transform){
 			
-				TeleportController teleport = null;
-				teleport = (TeleportController) t.GetComponent(typeof(TeleportController));
+				TeleportController teleport = (TeleportController) t.GetComponent(typeof(TeleportController));
 				if(t.tag == "MainTeleport"){
 					teleport.SetColour(ua.renderer.material.color);
 				}else if(t.tag == "SideTeleport"){
-					g = null;
 					g = Getneighbour(ua, teleport.direction, gameObjects);
 					if(g == null){
 						// An edge tower has no neighbour in this direction, so that side
@@ -122,7 +120,7 @@ public class LevelGenerator:MonoBehaviour{
 		return null;			
 	}
 	
-	public GameObject GetTowerId(GameObject g, Color colour, GameObject[] gameObjects){
+	public GameObject GetTowerWithId(GameObject g, Color colour, GameObject[] gameObjects){
 		
 		TowerController tc;
 		foreach(GameObject ua in gameObjects){
@@ -148,7 +146,7 @@ public class LevelGenerator:MonoBehaviour{
 			 t = (TowerController) ua.GetComponent(typeof(TowerController));
 			 // The first tower of each colour gets a fresh ID with slot 0; the second shares that
 			 // ID with slot 1, and the two main teleporters are linked to each other.
-			 g = GetTowerId(ua, ua.renderer.material.color, gameObjects);
+			 g = GetTowerWithId(ua, ua.renderer.material.color, gameObjects);
 			 if(g == null){
 				 count++;
 				 t.SetTowerId(count, 0);
@@ -203,8 +201,7 @@ public class LevelGenerator:MonoBehaviour{
 	
 	public int [,]  GetRandomPositions(){
 	
-		int[,] positions = null;
-		positions = new int[2, 2];
+		int[,] positions = new int[2, 2];
 	
 		positions[0,0] = Random.Range(0, maxX);
 		positions[0,1] = Random.Range(0, maxZ);
@@ -213,9 +210,9 @@ public class LevelGenerator:MonoBehaviour{
 			 positions[0,1] = Random.Range(0, maxZ);		
 		}
 		
-		int[] iArray = GetEmptyneighbour(positions[0,0],positions[0,1]);
-		positions[1,0] = iArray[0];
-		positions[1,1] = iArray[1];
+		int[] neighbour = GetEmptyneighbour(positions[0,0],positions[0,1]);
+		positions[1,0] = neighbour[0];
+		positions[1,1] = neighbour[1];
 		
 		return positions;
 	}
